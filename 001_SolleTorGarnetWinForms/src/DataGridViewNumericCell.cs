@@ -1,0 +1,65 @@
+using System;
+using System.Windows.Forms;
+
+namespace SolleTor.Garnet.WinForms
+{
+    /// <summary>
+    /// The cell that represent a number with formatting options.
+    /// </summary>
+    public class DataGridViewNumericCell : DataGridViewTextBoxCell
+    {
+        public override Type EditType
+        {
+            get
+            {
+                return typeof(DataGridViewNumericEditingControl);
+            }
+        }
+
+        public override void InitializeEditingControl(int rowIndex, Object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
+        {
+            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+
+            // The editing control is null when the cell is not in a grid or the grid is not
+            // editing.
+            DataGridViewNumericEditingControl dataGridViewNumericEditingControl = this.NumericEditingControl;
+
+            dataGridViewNumericEditingControl.DisplayButton = this.NumericColumn.DisplayButton;
+            // A border is drawn only when the button is shown.
+            dataGridViewNumericEditingControl.BorderStyle = this.NumericColumn.DisplayButton ? BorderStyle.FixedSingle : BorderStyle.None;
+
+            // We set the event after set DisplayButton to avoid fire this event
+            // when we set the initial value.
+            if (dataGridViewNumericEditingControl != null && !dataGridViewNumericEditingControl.IsInitialized)
+            {
+                dataGridViewNumericEditingControl.ButtonClick += new EventHandler(this.NumericColumn.NumericEditingControl_ButtonClick);
+            }
+        }
+
+        private DataGridViewNumericEditingControl NumericEditingControl
+        {
+            get
+            {
+                if (this.DataGridView != null && this.DataGridView.EditingControl != null)
+                {
+                    return this.DataGridView.EditingControl as DataGridViewNumericEditingControl;
+                }
+                return null;
+            }
+        }
+
+        private DataGridViewNumericColumn NumericColumn
+        {
+            get
+            {
+                if (this.DataGridView != null)
+                {
+                    // Returns null when this cell is placed in a column that is not a
+                    // DataGridViewNumericColumn.
+                    return this.DataGridView.Columns[this.ColumnIndex] as DataGridViewNumericColumn;
+                }
+                return null;
+            }
+        }
+    }
+}
