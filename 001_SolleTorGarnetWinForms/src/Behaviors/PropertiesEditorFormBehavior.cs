@@ -1,5 +1,6 @@
 namespace SolleTor.Garnet.WinForms.Behaviors {
 	using System;
+	using System.ComponentModel;
 	using System.Windows.Forms;
 	
 	using SolleTor.Garnet.Data;

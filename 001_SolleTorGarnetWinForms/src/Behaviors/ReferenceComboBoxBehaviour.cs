@@ -1,6 +1,7 @@
 namespace SolleTor.Garnet.WinForms.Behaviors {
 	using System;
 	using System.Collections.Generic;
+	using System.ComponentModel;
 	using System.Windows.Forms;
 	
 	using SolleTor.Garnet.Data;
