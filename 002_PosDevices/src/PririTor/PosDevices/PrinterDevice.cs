@@ -600,7 +600,7 @@ namespace PririTor.PosDevices
         {
             // Makes sure the buffer ends with a line break before printing
             string buff = m_buffer.ToString();
-            if (!buff.EndsWith("\r\n"))
+            if (!buff.EndsWith(Environment.NewLine))
             {
                 //...this is needed by some printers
                 m_buffer.AppendLine();
