@@ -5,4 +5,4 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build Garnet.sln -nologo -v quiet
 runner=${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll "$@"
+MONO_VISUAL_STYLES=gtkplus xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll "$@"

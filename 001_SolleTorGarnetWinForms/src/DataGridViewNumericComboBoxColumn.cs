@@ -26,8 +26,10 @@ namespace SolleTor.Garnet.WinForms
             set
             {
                 // Any cell type other than DataGridViewNumericComboBoxCell, including null, is
-                // rejected.
-                if (!(value is DataGridViewNumericComboBoxCell))
+                // rejected. Mono's DataGridViewComboBoxColumn constructor sets its own template
+                // through this property, before this class's constructor replaces it, so that
+                // first one, given while there is none yet, passes.
+                if (!(value is DataGridViewNumericComboBoxCell) && base.CellTemplate != null)
                 {
                     throw new ArgumentException("CellTemplate");
                 }

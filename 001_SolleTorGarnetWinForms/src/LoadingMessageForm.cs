@@ -23,11 +23,12 @@ namespace SolleTor.Garnet.WinForms
 
 
         /// <summary>
-        /// Gets the list of message strings that are displayed on this form during the timer tick
+        /// Gets or sets the list of message strings that are displayed on this form during the timer tick
         /// </summary>
         public string[] LoadingMessages
         {
             get { return m_loadingMessages; }
+            set { m_loadingMessages = value; }
         }
 		
 		/// <summary>

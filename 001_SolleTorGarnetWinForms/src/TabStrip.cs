@@ -87,6 +87,7 @@ namespace SolleTor.Garnet.WinForms
 					// be used as the default caption.
 					container.Add(tabStripButton);
 					tabStripButton.Text = tabStripButton.Name;
+					this.Items.Add(tabStripButton);
 				}
 			}
 		}
@@ -97,6 +98,7 @@ namespace SolleTor.Garnet.WinForms
 				IContainer container = site.Container;
 				if (container != null) {
 					container.Remove(this.SelectedTab);
+					this.Items.Remove(this.SelectedTab);
 				}
 			}
 		}	
@@ -148,12 +150,17 @@ namespace SolleTor.Garnet.WinForms
 		}
 		
 		protected override void OnItemClicked(ToolStripItemClickedEventArgs e) {
-       		SuspendLayout();
-       		try {
-				this.SelectedTab = e.ClickedItem;
-       		} finally {
-       			ResumeLayout();
-       		}
+			if (!ReferenceEquals(m_selectedTab, e.ClickedItem)) {
+				// Selecting another tab comes back here through the SelectedTab setter, and that
+				// call raises the events, once.
+				SuspendLayout();
+				try {
+					this.SelectedTab = e.ClickedItem;
+				} finally {
+					ResumeLayout();
+				}
+				return;
+			}
 			OnSelectedIndexChanged();
 			
 			base.OnItemClicked(e);

@@ -1,0 +1,254 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Linq;
+using System.Drawing;
+using System.Globalization;
+using System.Threading;
+using System.Windows.Forms;
+using SolleTor.Garnet.WinForms;
+using Xunit;
+
+namespace Tests.WinForms
+{
+    public class ControlTests
+    {
+        /// <summary>
+        /// A tab strip that a test clicks with the mouse events that a user's click raises.
+        /// </summary>
+        class ClickableTabStrip : TabStrip
+        {
+            public void Click(ToolStripItem item)
+            {
+                Point centre = new Point(item.Bounds.X + item.Width / 2, item.Bounds.Y + item.Height / 2);
+                OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, centre.X, centre.Y, 0));
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, centre.X, centre.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, centre.X, centre.Y, 0));
+            }
+        }
+
+        static Form Show(params Control[] controls)
+        {
+            Form form = new Form();
+            form.Controls.AddRange(controls);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        static Color PixelOf(Control control, Point point)
+        {
+            using (Bitmap image = new Bitmap(control.Width, control.Height))
+            {
+                control.DrawToBitmap(image, new Rectangle(Point.Empty, control.Size));
+                return image.GetPixel(point.X, point.Y);
+            }
+        }
+
+        [Fact]
+        public void TabStripSelectsTheFirstTabThenTheClickedOrIndexedOne()
+        {
+            TabStripButton first = new TabStripButton("First"), second = new TabStripButton("Second");
+            ClickableTabStrip strip = new ClickableTabStrip();
+            strip.Items.Add(first);
+            strip.Items.Add(second);
+            using (Show(strip))
+            {
+                Assert.Same(first, strip.SelectedTab);
+                int changes = 0;
+                strip.SelectedIndexChanged += delegate { changes++; };
+
+                strip.Click(second);
+                Assert.Same(second, strip.SelectedTab);
+                Assert.Equal(1, strip.SelectedIndex);
+                Assert.Equal(1, changes);
+                Assert.Equal(SystemColors.ControlLightLight.ToArgb(), PixelOf(strip, second.Bounds.Location + new Size(3, 3)).ToArgb());
+                Assert.Equal(SystemColors.Control.ToArgb(), PixelOf(strip, first.Bounds.Location + new Size(3, 3)).ToArgb());
+
+                strip.SelectedIndex = 0;
+                Assert.Same(first, strip.SelectedTab);
+                Assert.Equal(2, changes);
+            }
+        }
+
+        [Fact]
+        public void TabStripVerbsAddAndRemoveTabsOnADesignSurface()
+        {
+            using (DesignSurface surface = new DesignSurface(typeof(Form)))
+            {
+                IDesignerHost host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
+                TabStrip strip = (TabStrip)host.CreateComponent(typeof(TabStrip));
+                Assert.NotNull(strip.Site);
+                DesignerVerbCollection verbs = host.GetDesigner(strip).Verbs;
+                DesignerVerb addTab = null, removeTab = null;
+                foreach (DesignerVerb verb in verbs)
+                {
+                    if (verb.Text == "Add Tab") addTab = verb;
+                    if (verb.Text == "Remove Tab") removeTab = verb;
+                }
+
+                addTab.Invoke();
+                addTab.Invoke();
+                Assert.Equal(2, strip.Items.Count);
+                TabStripButton added = Assert.IsType<TabStripButton>(strip.Items[0]);
+                Assert.Equal(added.Name, added.Text);
+                Assert.Contains(added, host.Container.Components.Cast<IComponent>());
+
+                removeTab.Invoke();
+                Assert.Equal(1, strip.Items.Count);
+                Assert.DoesNotContain(added, host.Container.Components.Cast<IComponent>());
+            }
+        }
+
+        [Fact]
+        public void TabControlPaintsThemedTopAndBottomTabs()
+        {
+            Application.EnableVisualStyles();
+            Assert.True(Application.RenderWithVisualStyles);
+            SolleTor.Garnet.WinForms.TabControl tabs = new SolleTor.Garnet.WinForms.TabControl();
+            tabs.TabPages.Add("One");
+            tabs.TabPages.Add("Two");
+            tabs.SideAligned = true;
+            Assert.Equal(TabSizeMode.Fixed, tabs.SizeMode);
+            using (Show(tabs))
+            {
+                foreach (TabAlignment alignment in new[] { TabAlignment.Top, TabAlignment.Bottom })
+                {
+                    tabs.Alignment = alignment;
+                    Application.DoEvents();
+                    Rectangle tab = tabs.GetTabRect(1);
+                    Assert.NotEqual(tabs.BackColor.ToArgb(), PixelOf(tabs, tab.Location + new Size(tab.Width / 2, tab.Height / 2)).ToArgb());
+                }
+            }
+            tabs.SideAligned = false;
+            Assert.Equal(TabSizeMode.Normal, tabs.SizeMode);
+        }
+
+        [Fact]
+        public void DateTimePickerShowsTheCulturePatternOfItsFormat()
+        {
+            Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
+            SolleTor.Garnet.WinForms.DateTimePicker picker = new SolleTor.Garnet.WinForms.DateTimePicker();
+            picker.Value = new DateTime(2024, 3, 9, 14, 5, 0);
+            int formatChanges = 0;
+            picker.FormatChanged += delegate { formatChanges++; };
+            using (Show(picker))
+            {
+                Assert.Equal("Saturday, 09 March 2024", picker.Text);
+                picker.Format = DateTimePickerFormat.Short;
+                Assert.Equal("03/09/2024", picker.Text);
+                picker.Format = DateTimePickerFormat.Time;
+                Assert.Equal("14:05", picker.Text);
+                picker.CustomFormat = "yyyy-MM";
+                Assert.Equal("14:05", picker.Text);
+                picker.Format = DateTimePickerFormat.Custom;
+                Assert.Equal("2024-03", picker.Text);
+                Assert.Equal(3, formatChanges);
+            }
+        }
+
+        static DataGridView Grid(DataGridViewColumn column, object value)
+        {
+            DataGridView grid = new DataGridView();
+            grid.AllowUserToAddRows = false;
+            grid.Columns.Add(column);
+            grid.Rows.Add(value);
+            grid.CurrentCell = grid[0, 0];
+            return grid;
+        }
+
+        // Mono's DataGridViewTextBoxCell.InitializeEditingControl puts a text box of its own in
+        // place of the EditType control of the date and numeric cells, and Mono's grid ends a combo
+        // box edit as soon as it starts, so the editing controls are tried here as the cells would
+        // set them up.
+        [Fact]
+        public void DateTimePickerEditingControlShowsTheCellDateAndMarksItDirty()
+        {
+            DataGridViewColumn column = new DataGridViewColumn(new DataGridViewDateTimePickerCell());
+            DataGridView grid = Grid(column, new DateTime(2024, 3, 9));
+            using (Show(grid))
+            {
+                DataGridViewDateTimePickerEditingControl picker = new DataGridViewDateTimePickerEditingControl();
+                picker.EditingControlDataGridView = grid;
+                picker.ApplyCellStyleToEditingControl(grid[0, 0].InheritedStyle);
+                picker.Value = (DateTime)grid[0, 0].Value;
+                grid.Controls.Add(picker);
+                Assert.Equal(new DateTime(2024, 3, 9).ToString(CultureInfo.CurrentUICulture.DateTimeFormat.ShortDatePattern), picker.Text);
+
+                picker.EditingControlValueChanged = false;
+                picker.Value = new DateTime(2025, 12, 31);
+                Assert.True(picker.EditingControlValueChanged);
+                Assert.Equal(new DateTime(2025, 12, 31), grid[0, 0].ParseFormattedValue(picker.GetEditingControlFormattedValue(DataGridViewDataErrorContexts.Commit), grid[0, 0].InheritedStyle, null, null));
+            }
+        }
+
+        [Fact]
+        public void NumericEditingControlAcceptsOnlyNumbersAndOffersItsButton()
+        {
+            string separator = Thread.CurrentThread.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
+            DataGridViewNumericColumn column = new DataGridViewNumericColumn();
+            column.DisplayButton = true;
+            object clicked = null;
+            column.ButtonClick += delegate(object sender, EventArgs e) { clicked = sender; };
+            using (Show(Grid(column, "12")))
+            {
+                DataGridViewNumericEditingControl editor = new DataGridViewNumericEditingControl();
+                editor.DisplayButton = column.DisplayButton;
+                editor.ButtonClick += column.NumericEditingControl_ButtonClick;
+                Assert.True(Ui.Press(editor, '7'));
+                Assert.True(Ui.Press(editor, '\b'));
+                Assert.False(Ui.Press(editor, 'a'));
+                Assert.False(Ui.Press(editor, '-'));
+                Assert.True(Ui.Press(editor, separator[0]));
+                editor.Text = "1" + separator + "5";
+                Assert.False(Ui.Press(editor, separator[0]));
+
+                editor.Text = "";
+                Assert.Equal("0", editor.Text);
+
+                Button button = Assert.IsType<Button>(editor.Controls[0]);
+                button.PerformClick();
+                Assert.Same(button, clicked);
+            }
+        }
+
+        [Fact]
+        public void NumericComboBoxColumnKeepsItsTemplateAndCommitsZeroForEmpty()
+        {
+            DataGridViewNumericComboBoxColumn column = new DataGridViewNumericComboBoxColumn();
+            Assert.IsType<DataGridViewNumericComboBoxCell>(column.CellTemplate);
+            Assert.Throws<ArgumentException>(() => column.CellTemplate = new DataGridViewComboBoxCell());
+            Assert.Throws<ArgumentException>(() => column.CellTemplate = null);
+            Assert.IsType<DataGridViewNumericComboBoxEditingControl>(Activator.CreateInstance(column.CellTemplate.EditType, true));
+            DataGridViewNumericComboBoxEditingControl editor = new DataGridViewNumericComboBoxEditingControl();
+            using (Show(editor))
+            {
+                Assert.True(Ui.Press(editor, '3'));
+                Assert.False(Ui.Press(editor, 'x'));
+
+                editor.Text = "";
+                Assert.Equal("0", editor.GetEditingControlFormattedValue(DataGridViewDataErrorContexts.Commit));
+            }
+        }
+
+        [Fact]
+        public void LoadingMessageFormRotatesItsMessagesAndHidesOnClick()
+        {
+            using (LoadingMessageForm form = new LoadingMessageForm())
+            {
+                form.Interval = 10;
+                form.Show();
+                Label message = (Label)form.Controls[0];
+                Ui.WaitFor(() => message.Text == "Cargando...");
+
+                form.LoadingMessages = new[] { "one", "two", "three" };
+                Ui.WaitFor(() => message.Text == "two");
+                Ui.WaitFor(() => message.Text == "three");
+                Ui.WaitFor(() => message.Text == "one");
+
+                Ui.Click(message);
+                Assert.False(form.Visible);
+            }
+        }
+    }
+}
