@@ -311,8 +311,9 @@ namespace SolleTor.Garnet.WinForms.Behaviors
             m_tsiDelete.Enabled = false;
 
             // AddNew appends the new entity and makes it the current one, so the Save handler
-            // writes that entity.
-            m_bsBindingSource.AddNew(); // Specifies that you are going to add a new entity.
+            // writes that entity. Mono's BindingSource leaves the position where it was, so it is
+            // moved to the new entity here.
+            m_bsBindingSource.Position = m_bsBindingSource.IndexOf(m_bsBindingSource.AddNew()); // Specifies that you are going to add a new entity.
 
             foreach (ComboBox comboBox in m_readOnlyComboControls.Keys)
             {
