@@ -38,11 +38,13 @@ static class Program
         region.DataBindings.Add("Text", countries, "Region");
         ToolStripButton bNew = new ToolStripButton("New"), bOpen = new ToolStripButton("Open"), bSave = new ToolStripButton("Save"),
             bCancel = new ToolStripButton("Cancel"), bDelete = new ToolStripButton("Delete");
+        ToolStrip toolStrip = new ToolStrip();
+        toolStrip.Items.AddRange(new ToolStripItem[] { bNew, bOpen, bSave, bCancel, bDelete });
         form.Controls.AddRange(new Control[] {
-            new Label { Text = "Country", Left = 10, Top = 38 }, list,
-            new Label { Text = "Name", Left = 10, Top = 68 }, name,
-            new Label { Text = "Region", Left = 10, Top = 98 }, region,
-            new ToolStrip(bNew, bOpen, bSave, bCancel, bDelete) });
+            new Label { Text = "Country", Left = 10, Width = 70, Top = 38 }, list,
+            new Label { Text = "Name", Left = 10, Width = 70, Top = 68 }, name,
+            new Label { Text = "Region", Left = 10, Width = 70, Top = 98 }, region,
+            toolStrip });
 
         ComboBoxFormBehavior<Country> behavior = new ComboBoxFormBehavior<Country>(
             () => new BindingList<Country>(new List<Country>(g_countries)),
