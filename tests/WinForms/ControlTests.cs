@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
@@ -234,20 +235,29 @@ namespace Tests.WinForms
         [Fact]
         public void LoadingMessageFormRotatesItsMessagesAndHidesOnClick()
         {
+            // Shown by a message loop of its own: Mono's timers don't tick for Application.DoEvents
+            // on the other threads that xunit runs tests on.
             using (LoadingMessageForm form = new LoadingMessageForm())
+            using (System.Threading.Timer watchdog = new System.Threading.Timer(state => form.BeginInvoke((Action)form.Close), null, 10000, Timeout.Infinite))
             {
-                form.Interval = 10;
-                form.Show();
+                form.Interval = 50;
                 Label message = (Label)form.Controls[0];
-                Ui.WaitFor(() => message.Text == "Cargando...");
-
-                form.LoadingMessages = new[] { "one", "two", "three" };
-                Ui.WaitFor(() => message.Text == "two");
-                Ui.WaitFor(() => message.Text == "three");
-                Ui.WaitFor(() => message.Text == "one");
-
-                Ui.Click(message);
-                Assert.False(form.Visible);
+                List<string> shown = new List<string>();
+                bool hidden = false;
+                message.TextChanged += delegate
+                {
+                    shown.Add(message.Text);
+                    form.LoadingMessages = new[] { "one", "two", "three" };
+                    if (shown.Count == 5)
+                    {
+                        Ui.Click(message);
+                        hidden = !form.Visible;
+                        form.Close();
+                    }
+                };
+                Application.Run(form);
+                Assert.Equal(new[] { "Cargando...", "two", "three", "one", "two" }, shown);
+                Assert.True(hidden);
             }
         }
     }

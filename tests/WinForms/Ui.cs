@@ -1,31 +1,15 @@
 using System;
-using System.Diagnostics;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 
 namespace Tests.WinForms
 {
     /// <summary>
-    /// What the WinForms tests do as a user would: wait for the window to change, press keys,
-    /// click, and read and answer the message boxes that are shown modally.
+    /// What the WinForms tests do as a user would: press keys, click, and read and answer the
+    /// message boxes that are shown modally.
     /// </summary>
     static class Ui
     {
-        public static void WaitFor(Func<bool> condition)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.ElapsedMilliseconds > 10000)
-                {
-                    throw new TimeoutException("The window did not change as expected.");
-                }
-                Application.DoEvents();
-                Thread.Sleep(5);
-            }
-        }
-
         /// <summary>
         /// Sends a typed character to the control's key press handling; true when it is kept.
         /// </summary>

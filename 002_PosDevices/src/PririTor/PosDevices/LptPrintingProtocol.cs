@@ -66,11 +66,11 @@ namespace PririTor.PosDevices
 												 3u,
 												 0,
 												 IntPtr.Zero);
-			if (IntPtr.Zero == fileHandle)
+			if (Win32.INVALID_HANDLE_VALUE == fileHandle)
 			{
 				//OpenError
 				System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(
-					System.Runtime.InteropServices.Marshal.GetLastWin32Error());
+					System.Runtime.InteropServices.Marshal.GetHRForLastWin32Error());
 			}
 
 			uint writtenBytes;
@@ -82,7 +82,7 @@ namespace PririTor.PosDevices
 			{
 				// WriteError
 				System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(
-					System.Runtime.InteropServices.Marshal.GetLastWin32Error());
+					System.Runtime.InteropServices.Marshal.GetHRForLastWin32Error());
 			}
 
 			// A close failure also throws, even though the data has already been written by then.
@@ -90,7 +90,7 @@ namespace PririTor.PosDevices
 			{
 				//CloseError
 				System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(
-					System.Runtime.InteropServices.Marshal.GetLastWin32Error());
+					System.Runtime.InteropServices.Marshal.GetHRForLastWin32Error());
 			}
 		}
 		#endregion

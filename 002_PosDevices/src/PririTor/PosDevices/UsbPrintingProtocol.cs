@@ -30,26 +30,69 @@ namespace PririTor.PosDevices
                 IntPtr.Zero,
                 Win32.DIGCF_PRESENT | Win32.DIGCF_INTERFACEDEVICE);
 
-            if (IntPtr.Zero == hardwareDeviceInfo)
+            if (Win32.INVALID_HANDLE_VALUE == hardwareDeviceInfo)
             {
                 // unable to get device information set
-                Marshal.ThrowExceptionForHR(Marshal.GetLastWin32Error());
+                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
             }
 
             int i = 0;
 
-            Win32.SP_DEVICE_INTERFACE_DATA deviceInterfaceData;
+            Win32.SP_DEVICE_INTERFACE_DATA deviceInterfaceData = new Win32.SP_DEVICE_INTERFACE_DATA();
+            deviceInterfaceData.cbSize = Marshal.SizeOf(deviceInterfaceData);
+            string devicePath = null;
 
-            do
+            try
             {
-                // continue calling SetupDiEnumDeviceInterfaces until it
-                // returns FALSE
-            } while (Win32.SetupDiEnumDeviceInterfaces(
-                hardwareDeviceInfo,
-                IntPtr.Zero,
-                ref classGuid,
-                i,
-                out deviceInterfaceData));
+                // take the first interface whose device path can be read;
+                // SetupDiEnumDeviceInterfaces returns FALSE when there are no more
+                while (devicePath == null && Win32.SetupDiEnumDeviceInterfaces(
+                    hardwareDeviceInfo,
+                    IntPtr.Zero,
+                    ref classGuid,
+                    i,
+                    out deviceInterfaceData))
+                {
+                    Win32.SP_DEVICE_INTERFACE_DETAIL_DATA detailData = new Win32.SP_DEVICE_INTERFACE_DETAIL_DATA();
+                    // the size of the fixed part: the DWORD and the first character, aligned
+                    detailData.cbSize = IntPtr.Size == 8 ? 8 : 4 + Marshal.SystemDefaultCharSize;
+                    int requiredSize;
+                    if (Win32.SetupDiGetDeviceInterfaceDetail(hardwareDeviceInfo, ref deviceInterfaceData,
+                        ref detailData, Marshal.SizeOf(detailData), out requiredSize, IntPtr.Zero))
+                    {
+                        devicePath = detailData.DevicePath;
+                    }
+                    i++;
+                }
+                if (devicePath == null)
+                {
+                    // no USB printer is present
+                    Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                }
+            }
+            finally
+            {
+                Win32.SetupDiDestroyDeviceInfoList(hardwareDeviceInfo);
+            }
+
+            // write the buffer to the printer the way LptPrintingProtocol writes to its port
+            IntPtr fileHandle = Win32.CreateFile(devicePath, 0xC0000000u, 0, IntPtr.Zero, 3u, 0, IntPtr.Zero);
+            if (Win32.INVALID_HANDLE_VALUE == fileHandle)
+            {
+                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+            }
+
+            uint writtenBytes;
+            if (!Win32.WriteFile(fileHandle, buffer, (uint)buffer.Length, out writtenBytes, IntPtr.Zero)
+                || writtenBytes != buffer.Length)
+            {
+                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+            }
+
+            if (!Win32.CloseHandle(fileHandle))
+            {
+                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+            }
         }
     }
 }
