@@ -44,8 +44,10 @@ static class Program
                 return 2;
         }
 
-        // The string protocol's text goes to the terminal, so it gets no printer codes.
-        PrinterDevice printer = new PrinterDevice(protocol, protocol is StringPrintingProtocol ? "Text-only Generic Printer" : "Epson Generic");
+        // The string protocol's text goes to the terminal and GDI draws text on a Windows printer,
+        // so neither gets printer codes.
+        bool textOnly = protocol is StringPrintingProtocol || protocol is GdiPrintingProtocol;
+        PrinterDevice printer = new PrinterDevice(protocol, textOnly ? "Text-only Generic Printer" : "Epson Generic");
         printer.AppendEmphasizeOn();
         printer.AppendCenterLine("CORNER SHOP", 32);
         printer.AppendEmphasizeOff();

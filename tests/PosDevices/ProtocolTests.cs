@@ -88,11 +88,12 @@ namespace Tests.PosDevices
             PrintReceipt(new LptPrintingProtocol(2));
             Assert.Equal(Receipt, File.ReadAllBytes(Path.Combine(folder, "LPT2")));
 
-            Assert.ThrowsAny<Exception>(() => PrintReceipt(new LptPrintingProtocol(3)));
+            // The Win32 error of a missing port, ERROR_FILE_NOT_FOUND, gives its own exception.
+            Assert.Throws<FileNotFoundException>(() => PrintReceipt(new LptPrintingProtocol(3)));
         }
 
         [Fact]
-        public void UsbWritesTheReceiptToTheUsbPrinter()
+        public void UsbWritesTheReceiptToTheUsbPrinterAndFailsWhenItIsGone()
         {
             string folder = NewFolder();
             Environment.SetEnvironmentVariable("PRINTER_STUB_DIR", folder);
@@ -101,6 +102,8 @@ namespace Tests.PosDevices
             PrintReceipt(new UsbPrintingProtocol());
 
             Assert.Equal(Receipt, File.ReadAllBytes(Path.Combine(folder, "USB001")));
+            File.Delete(Path.Combine(folder, "USB001"));
+            Assert.Throws<FileNotFoundException>(() => PrintReceipt(new UsbPrintingProtocol()));
         }
 
         /// <summary>

@@ -70,7 +70,7 @@ namespace PririTor.PosDevices
 			{
 				//OpenError
 				System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(
-					System.Runtime.InteropServices.Marshal.GetHRForLastWin32Error());
+					Win32.GetHRForLastWin32Error());
 			}
 
 			uint writtenBytes;
@@ -82,7 +82,7 @@ namespace PririTor.PosDevices
 			{
 				// WriteError
 				System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(
-					System.Runtime.InteropServices.Marshal.GetHRForLastWin32Error());
+					Win32.GetHRForLastWin32Error());
 			}
 
 			// A close failure also throws, even though the data has already been written by then.
@@ -90,7 +90,7 @@ namespace PririTor.PosDevices
 			{
 				//CloseError
 				System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(
-					System.Runtime.InteropServices.Marshal.GetHRForLastWin32Error());
+					Win32.GetHRForLastWin32Error());
 			}
 		}
 		#endregion

@@ -33,7 +33,7 @@ namespace PririTor.PosDevices
             if (Win32.INVALID_HANDLE_VALUE == hardwareDeviceInfo)
             {
                 // unable to get device information set
-                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                Marshal.ThrowExceptionForHR(Win32.GetHRForLastWin32Error());
             }
 
             int i = 0;
@@ -67,7 +67,7 @@ namespace PririTor.PosDevices
                 if (devicePath == null)
                 {
                     // no USB printer is present
-                    Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                    Marshal.ThrowExceptionForHR(Win32.GetHRForLastWin32Error());
                 }
             }
             finally
@@ -79,19 +79,19 @@ namespace PririTor.PosDevices
             IntPtr fileHandle = Win32.CreateFile(devicePath, 0xC0000000u, 0, IntPtr.Zero, 3u, 0, IntPtr.Zero);
             if (Win32.INVALID_HANDLE_VALUE == fileHandle)
             {
-                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                Marshal.ThrowExceptionForHR(Win32.GetHRForLastWin32Error());
             }
 
             uint writtenBytes;
             if (!Win32.WriteFile(fileHandle, buffer, (uint)buffer.Length, out writtenBytes, IntPtr.Zero)
                 || writtenBytes != buffer.Length)
             {
-                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                Marshal.ThrowExceptionForHR(Win32.GetHRForLastWin32Error());
             }
 
             if (!Win32.CloseHandle(fileHandle))
             {
-                Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+                Marshal.ThrowExceptionForHR(Win32.GetHRForLastWin32Error());
             }
         }
     }
