@@ -99,6 +99,7 @@ namespace SolleTor.Garnet.WinForms
 				if (container != null) {
 					container.Remove(this.SelectedTab);
 					this.Items.Remove(this.SelectedTab);
+					this.SelectedTab = this.Items.Count > 0 ? this.Items[0] : null;
 				}
 			}
 		}	

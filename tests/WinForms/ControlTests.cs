@@ -95,9 +95,22 @@ namespace Tests.WinForms
                 Assert.Equal(added.Name, added.Text);
                 Assert.Contains(added, host.Container.Components.Cast<IComponent>());
 
+                addTab.Invoke();
+                ToolStripItem third = strip.Items[2];
+                strip.SelectedIndex = 1;
+                removeTab.Invoke();
+                Assert.Equal(new[] { added, third }, strip.Items.Cast<ToolStripItem>());
+                Assert.Same(added, strip.SelectedTab);
+                Assert.Equal(0, strip.SelectedIndex);
                 removeTab.Invoke();
                 Assert.Equal(1, strip.Items.Count);
                 Assert.DoesNotContain(added, host.Container.Components.Cast<IComponent>());
+
+                removeTab.Invoke();
+                Assert.Empty(strip.Items);
+                Assert.Null(strip.SelectedTab);
+                addTab.Invoke();
+                Assert.Same(strip.Items[0], strip.SelectedTab);
             }
         }
 
@@ -159,9 +172,8 @@ namespace Tests.WinForms
         }
 
         // Mono's DataGridViewTextBoxCell.InitializeEditingControl puts a text box of its own in
-        // place of the EditType control of the date and numeric cells, and Mono's grid ends a combo
-        // box edit as soon as it starts, so the editing controls are tried here as the cells would
-        // set them up.
+        // place of the EditType control of the date and numeric cells, so their editing controls
+        // are tried here as the cells would set them up.
         [Fact]
         public void DateTimePickerEditingControlShowsTheCellDateAndMarksItDirty()
         {
@@ -214,16 +226,21 @@ namespace Tests.WinForms
         }
 
         [Fact]
-        public void NumericComboBoxColumnKeepsItsTemplateAndCommitsZeroForEmpty()
+        public void NumericComboBoxColumnKeepsItsTemplateAndIsEditedWithNumbersOnly()
         {
             DataGridViewNumericComboBoxColumn column = new DataGridViewNumericComboBoxColumn();
             Assert.IsType<DataGridViewNumericComboBoxCell>(column.CellTemplate);
             Assert.Throws<ArgumentException>(() => column.CellTemplate = new DataGridViewComboBoxCell());
             Assert.Throws<ArgumentException>(() => column.CellTemplate = null);
-            Assert.IsType<DataGridViewNumericComboBoxEditingControl>(Activator.CreateInstance(column.CellTemplate.EditType, true));
-            DataGridViewNumericComboBoxEditingControl editor = new DataGridViewNumericComboBoxEditingControl();
-            using (Show(editor))
+            column.Items.Add("1");
+            DataGridView grid = Grid(column, "1");
+            using (Show(grid))
             {
+                // Mono ends a grid's first edit at once: it creates the grid's binding context then,
+                // and the rebinding ends the edit. The edits after it stay open.
+                grid.BeginEdit(false);
+                Assert.True(grid.BeginEdit(false));
+                DataGridViewNumericComboBoxEditingControl editor = Assert.IsType<DataGridViewNumericComboBoxEditingControl>(grid.EditingControl);
                 Assert.True(Ui.Press(editor, '3'));
                 Assert.False(Ui.Press(editor, 'x'));
 
