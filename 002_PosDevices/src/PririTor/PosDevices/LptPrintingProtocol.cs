@@ -59,6 +59,17 @@ namespace PririTor.PosDevices
 		{
 			// The port is opened by name for each call, so 2 gives "LPT2".
 			string portName = "LPT" + m_portNumber.ToString();
+			Write(portName, buffer);
+		}
+		#endregion
+
+		/// <summary>
+		/// Opens the port or device by name, writes the buffer to it and closes it. Any Win32 error
+		/// throws; UsbPrintingProtocol writes to its device path through here too.
+		/// </summary>
+		[CoverageExclude]
+		internal static void Write(string portName, byte[] buffer)
+		{
 			IntPtr fileHandle = Win32.CreateFile(portName, 
 												 0xC0000000u,
 												 0,
@@ -93,6 +104,5 @@ namespace PririTor.PosDevices
 					Win32.GetHRForLastWin32Error());
 			}
 		}
-		#endregion
 	}
 }

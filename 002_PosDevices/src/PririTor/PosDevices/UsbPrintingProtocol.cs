@@ -76,23 +76,7 @@ namespace PririTor.PosDevices
             }
 
             // write the buffer to the printer the way LptPrintingProtocol writes to its port
-            IntPtr fileHandle = Win32.CreateFile(devicePath, 0xC0000000u, 0, IntPtr.Zero, 3u, 0, IntPtr.Zero);
-            if (Win32.INVALID_HANDLE_VALUE == fileHandle)
-            {
-                Marshal.ThrowExceptionForHR(Win32.GetHRForLastWin32Error());
-            }
-
-            uint writtenBytes;
-            if (!Win32.WriteFile(fileHandle, buffer, (uint)buffer.Length, out writtenBytes, IntPtr.Zero)
-                || writtenBytes != buffer.Length)
-            {
-                Marshal.ThrowExceptionForHR(Win32.GetHRForLastWin32Error());
-            }
-
-            if (!Win32.CloseHandle(fileHandle))
-            {
-                Marshal.ThrowExceptionForHR(Win32.GetHRForLastWin32Error());
-            }
+            LptPrintingProtocol.Write(devicePath, buffer);
         }
     }
 }
