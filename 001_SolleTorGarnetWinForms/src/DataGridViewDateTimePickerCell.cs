@@ -5,12 +5,12 @@ namespace SolleTor.Garnet.WinForms
 	using System.Threading;
 	
 	/// <summary>
-	/// Grid text cell whose value is a DateTime, shown in the current UI culture's short date
-	/// pattern and edited with the date picker control.
+	/// Grid text cell whose value is a DateTime, shown in the current culture's short date
+	/// pattern, which the grid also parses with, and edited with the date picker control.
 	/// </summary>
 	public class DataGridViewDateTimePickerCell : DataGridViewTextBoxCell {
 		public DataGridViewDateTimePickerCell() : base() {
-			this.Style.Format = Thread.CurrentThread.CurrentUICulture.DateTimeFormat.ShortDatePattern;
+			this.Style.Format = Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern;
 		}
 		
 		public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle) {
@@ -18,9 +18,10 @@ namespace SolleTor.Garnet.WinForms
 			
 			DataGridViewDateTimePickerEditingControl ctl = DataGridView.EditingControl as DataGridViewDateTimePickerEditingControl;
 			
-			// The cast throws if the cell value is null or not a DateTime, so every cell must
-			// already hold a date.
-			ctl.Value = (DateTime)this.Value;
+			// A cell with no date, such as a bound row's null or DBNull, starts at the default
+			// date of a new row. Mono edits the cell with a text box of its own instead.
+			if (ctl != null)
+				ctl.Value = this.Value is DateTime ? (DateTime)this.Value : (DateTime)this.DefaultNewRowValue;
 		}
 		
 		public override Type EditType {

@@ -21,8 +21,12 @@ namespace SolleTor.Garnet.WinForms
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
             // The editing control is null when the cell is not in a grid or the grid is not
-            // editing.
+            // editing, and under Mono, which edits the cell with a text box of its own.
             DataGridViewNumericEditingControl dataGridViewNumericEditingControl = this.NumericEditingControl;
+            if (dataGridViewNumericEditingControl == null)
+            {
+                return;
+            }
 
             dataGridViewNumericEditingControl.DisplayButton = this.NumericColumn.DisplayButton;
             // A border is drawn only when the button is shown.
@@ -30,10 +34,22 @@ namespace SolleTor.Garnet.WinForms
 
             // We set the event after set DisplayButton to avoid fire this event
             // when we set the initial value.
-            if (dataGridViewNumericEditingControl != null && !dataGridViewNumericEditingControl.IsInitialized)
+            if (!dataGridViewNumericEditingControl.IsInitialized)
             {
                 dataGridViewNumericEditingControl.ButtonClick += new EventHandler(this.NumericColumn.NumericEditingControl_ButtonClick);
             }
+        }
+
+        public override void DetachEditingControl()
+        {
+            // The grid hands one editing control to the cells of every numeric column, so the
+            // button is unhooked from this column before another column's cell hooks it.
+            DataGridViewNumericEditingControl dataGridViewNumericEditingControl = this.NumericEditingControl;
+            if (dataGridViewNumericEditingControl != null)
+            {
+                dataGridViewNumericEditingControl.ButtonClick -= new EventHandler(this.NumericColumn.NumericEditingControl_ButtonClick);
+            }
+            base.DetachEditingControl();
         }
 
         private DataGridViewNumericEditingControl NumericEditingControl

@@ -30,7 +30,7 @@ namespace SolleTor.Garnet.WinForms
             set
             {
                 // Ensure that the cell used for the template is a NumericCell.  
-                if ((value != null) && !value.GetType().IsAssignableFrom(typeof(DataGridViewNumericCell)))
+                if ((value != null) && !typeof(DataGridViewNumericCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new System.InvalidCastException("Must be a DataGridViewNumericCell");
                 }

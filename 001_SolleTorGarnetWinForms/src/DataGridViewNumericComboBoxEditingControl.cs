@@ -12,11 +12,11 @@ namespace SolleTor.Garnet.WinForms
     internal class DataGridViewNumericComboBoxEditingControl : DataGridViewComboBoxEditingControl, System.Windows.Forms.IDataGridViewEditingControl
     {
         /// <summary>
-        /// Built once when the type is first used, so the decimal separator comes from the UI
+        /// Built once when the type is first used, so the decimal separator comes from the
         /// culture of that first thread; later culture changes do not affect it.
         /// </summary>
         private static readonly Regex g_nonNumericCharacters = new
-            Regex( @"/[^0-9" + System.Threading.Thread.CurrentThread.CurrentUICulture.NumberFormat.NumberDecimalSeparator + "]/");
+            Regex( @"[^0-9" + System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]");
 
         /// <summary>
         /// Initializes a new instance of the DataGridViewNumericComboBoxEditingControl class
@@ -84,9 +84,9 @@ namespace SolleTor.Garnet.WinForms
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             // Block additional decimals
-            if (Thread.CurrentThread.CurrentUICulture.NumberFormat.NumberDecimalSeparator == e.KeyChar.ToString())
+            if (Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator == e.KeyChar.ToString())
             {
-                if (Text.Contains(Thread.CurrentThread.CurrentUICulture.NumberFormat.NumberDecimalSeparator))
+                if (Text.Contains(Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator))
                 {
                     e.Handled = true;
                 }

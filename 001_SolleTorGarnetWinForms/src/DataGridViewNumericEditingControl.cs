@@ -13,7 +13,7 @@ namespace SolleTor.Garnet.WinForms
     internal class DataGridViewNumericEditingControl : DataGridViewTextBoxEditingControl
     {
         private static readonly Regex g_nonNumericCharacters = new
-            Regex(@"/[^0-9" + System.Threading.Thread.CurrentThread.CurrentUICulture.NumberFormat.NumberDecimalSeparator + @"]/");
+            Regex(@"[^0-9" + System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + @"]");
 
         internal event EventHandler ButtonClick;
 
@@ -92,9 +92,9 @@ namespace SolleTor.Garnet.WinForms
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             // Block additional decimals
-            if (Thread.CurrentThread.CurrentUICulture.NumberFormat.NumberDecimalSeparator == e.KeyChar.ToString())
+            if (Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator == e.KeyChar.ToString())
             {
-                if (Text.Contains(Thread.CurrentThread.CurrentUICulture.NumberFormat.NumberDecimalSeparator))
+                if (Text.Contains(Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator))
                 {
                     e.Handled = true;
                 }

@@ -203,6 +203,10 @@ namespace SolleTor.Garnet.WinForms
 			{
                 components.Dispose();
             }
+            if (disposing)
+            {
+                m_middleCenter.Dispose();
+            }
             base.Dispose(disposing);
         }
 

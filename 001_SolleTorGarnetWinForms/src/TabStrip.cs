@@ -120,8 +120,9 @@ namespace SolleTor.Garnet.WinForms
 				if (!ReferenceEquals(m_selectedTab, value)) {
 					m_selectedIndex = Items.IndexOf(value);
 					m_selectedTab = value;
-					// Raising the click path is what fires SelectedIndexChanged. OnItemClicked
-					// sets SelectedTab again, but the equality check stops that from recursing.
+					OnSelectedIndexChanged();
+					// The click path raises ItemClicked. OnItemClicked sets SelectedTab again, but
+					// the equality check stops that from recursing.
 					OnItemClicked(new ToolStripItemClickedEventArgs(value));
 				}
 			}
@@ -148,12 +149,19 @@ namespace SolleTor.Garnet.WinForms
 			// selection.
 			if (m_selectedTab == null)
 				this.SelectedTab = e.Item;
+			// An item inserted before the selected tab moves it.
+			m_selectedIndex = Items.IndexOf(m_selectedTab);
+		}
+		
+		protected override void OnItemRemoved(ToolStripItemEventArgs e) {
+			base.OnItemRemoved(e);
+			m_selectedIndex = Items.IndexOf(m_selectedTab);
 		}
 		
 		protected override void OnItemClicked(ToolStripItemClickedEventArgs e) {
 			if (!ReferenceEquals(m_selectedTab, e.ClickedItem)) {
 				// Selecting another tab comes back here through the SelectedTab setter, and that
-				// call raises the events, once.
+				// call raises the events, once. A click on the selected tab raises ItemClicked only.
 				SuspendLayout();
 				try {
 					this.SelectedTab = e.ClickedItem;
@@ -162,7 +170,6 @@ namespace SolleTor.Garnet.WinForms
 				}
 				return;
 			}
-			OnSelectedIndexChanged();
 			
 			base.OnItemClicked(e);
 		}

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Drawing;
+using System.Reflection;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
@@ -56,8 +57,9 @@ namespace Tests.WinForms
             using (Show(strip))
             {
                 Assert.Same(first, strip.SelectedTab);
-                int changes = 0;
+                int changes = 0, clicks = 0;
                 strip.SelectedIndexChanged += delegate { changes++; };
+                strip.ItemClicked += delegate { clicks++; };
 
                 strip.Click(second);
                 Assert.Same(second, strip.SelectedTab);
@@ -65,10 +67,19 @@ namespace Tests.WinForms
                 Assert.Equal(1, changes);
                 Assert.Equal(SystemColors.ControlLightLight.ToArgb(), PixelOf(strip, second.Bounds.Location + new Size(3, 3)).ToArgb());
                 Assert.Equal(SystemColors.Control.ToArgb(), PixelOf(strip, first.Bounds.Location + new Size(3, 3)).ToArgb());
+                strip.Click(second);
+                Assert.Equal(1, changes);
+                Assert.Equal(2, clicks);
 
                 strip.SelectedIndex = 0;
                 Assert.Same(first, strip.SelectedTab);
                 Assert.Equal(2, changes);
+
+                // The index follows the selected tab when tabs are inserted or removed before it.
+                strip.Items.Insert(0, new TabStripButton("Zero"));
+                Assert.Equal(1, strip.SelectedIndex);
+                strip.Items.RemoveAt(0);
+                Assert.Equal(0, strip.SelectedIndex);
             }
         }
 
@@ -161,6 +172,26 @@ namespace Tests.WinForms
             }
         }
 
+        /// <summary>
+        /// Runs the test with regional settings that differ from the display language: German
+        /// numbers and dates under an English user interface.
+        /// </summary>
+        static void InGermanUnderEnglish(Action test)
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+            }
+        }
+
         static DataGridView Grid(DataGridViewColumn column, object value)
         {
             DataGridView grid = new DataGridView();
@@ -172,11 +203,22 @@ namespace Tests.WinForms
         }
 
         // Mono's DataGridViewTextBoxCell.InitializeEditingControl puts a text box of its own in
-        // place of the EditType control of the date and numeric cells, so their editing controls
-        // are tried here as the cells would set them up.
+        // place of the EditType control of the date and numeric cells, so the date editing control
+        // is tried here as the cell would set it up.
         [Fact]
         public void DateTimePickerEditingControlShowsTheCellDateAndMarksItDirty()
         {
+            InGermanUnderEnglish(DateTimePickerEditingControlShowsTheCellDate);
+        }
+
+        static void DateTimePickerEditingControlShowsTheCellDate()
+        {
+            DataGridView empty = Grid(new DataGridViewColumn(new DataGridViewDateTimePickerCell()), null);
+            using (Show(empty))
+            {
+                // A cell with no date can be edited.
+                Assert.True(empty.BeginEdit(false));
+            }
             DataGridViewColumn column = new DataGridViewColumn(new DataGridViewDateTimePickerCell());
             DataGridView grid = Grid(column, new DateTime(2024, 3, 9));
             using (Show(grid))
@@ -186,52 +228,76 @@ namespace Tests.WinForms
                 picker.ApplyCellStyleToEditingControl(grid[0, 0].InheritedStyle);
                 picker.Value = (DateTime)grid[0, 0].Value;
                 grid.Controls.Add(picker);
-                Assert.Equal(new DateTime(2024, 3, 9).ToString(CultureInfo.CurrentUICulture.DateTimeFormat.ShortDatePattern), picker.Text);
+                Assert.Equal("09.03.2024", picker.Text);
 
                 picker.EditingControlValueChanged = false;
-                picker.Value = new DateTime(2025, 12, 31);
+                picker.Value = new DateTime(2025, 11, 5);
                 Assert.True(picker.EditingControlValueChanged);
-                Assert.Equal(new DateTime(2025, 12, 31), grid[0, 0].ParseFormattedValue(picker.GetEditingControlFormattedValue(DataGridViewDataErrorContexts.Commit), grid[0, 0].InheritedStyle, null, null));
+                Assert.Equal(new DateTime(2025, 11, 5), grid[0, 0].ParseFormattedValue(picker.GetEditingControlFormattedValue(DataGridViewDataErrorContexts.Commit), grid[0, 0].InheritedStyle, null, null));
             }
         }
 
         [Fact]
         public void NumericEditingControlAcceptsOnlyNumbersAndOffersItsButton()
         {
-            string separator = Thread.CurrentThread.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
-            DataGridViewNumericColumn column = new DataGridViewNumericColumn();
-            column.DisplayButton = true;
+            InGermanUnderEnglish(NumericEditingControlAcceptsOnlyNumbers);
+        }
+
+        static void NumericEditingControlAcceptsOnlyNumbers()
+        {
+            DataGridViewNumericColumn first = new DataGridViewNumericColumn();
+            first.DisplayButton = true;
             object clicked = null;
-            column.ButtonClick += delegate(object sender, EventArgs e) { clicked = sender; };
-            using (Show(Grid(column, "12")))
+            first.ButtonClick += delegate(object sender, EventArgs e) { clicked = sender; };
+            DataGridView grid = Grid(first, "12");
+            grid.Columns.Add(new DataGridViewNumericColumn());
+            // Mono's text box cell edits with the text box in its field editingControl, so the
+            // first cell is given its numeric editing control there.
+            DataGridViewNumericEditingControl editor = new DataGridViewNumericEditingControl();
+            typeof(DataGridViewTextBoxCell).GetField("editingControl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(grid[0, 0], editor);
+            using (Show(grid))
             {
-                DataGridViewNumericEditingControl editor = new DataGridViewNumericEditingControl();
-                editor.DisplayButton = column.DisplayButton;
-                editor.ButtonClick += column.NumericEditingControl_ButtonClick;
+                Assert.True(grid.BeginEdit(false));
+                Assert.Same(editor, grid.EditingControl);
+                Assert.True(editor.DisplayButton);
                 Assert.True(Ui.Press(editor, '7'));
                 Assert.True(Ui.Press(editor, '\b'));
                 Assert.False(Ui.Press(editor, 'a'));
                 Assert.False(Ui.Press(editor, '-'));
-                Assert.True(Ui.Press(editor, separator[0]));
-                editor.Text = "1" + separator + "5";
-                Assert.False(Ui.Press(editor, separator[0]));
+                Assert.False(Ui.Press(editor, '.'));
+                Assert.True(Ui.Press(editor, ','));
+                editor.Text = "1,5";
+                Assert.False(Ui.Press(editor, ','));
 
                 editor.Text = "";
+                Assert.Equal("0", editor.Text);
+                editor.Text = "abc";
                 Assert.Equal("0", editor.Text);
 
                 Button button = Assert.IsType<Button>(editor.Controls[0]);
                 button.PerformClick();
                 Assert.Same(button, clicked);
+
+                // The other cell is edited with Mono's own text box.
+                grid.EndEdit();
+                grid.CurrentCell = grid[1, 0];
+                Assert.True(grid.BeginEdit(false));
             }
         }
 
         [Fact]
         public void NumericComboBoxColumnKeepsItsTemplateAndIsEditedWithNumbersOnly()
         {
+            InGermanUnderEnglish(NumericComboBoxColumnIsEditedWithNumbersOnly);
+        }
+
+        static void NumericComboBoxColumnIsEditedWithNumbersOnly()
+        {
             DataGridViewNumericComboBoxColumn column = new DataGridViewNumericComboBoxColumn();
             Assert.IsType<DataGridViewNumericComboBoxCell>(column.CellTemplate);
             Assert.Throws<ArgumentException>(() => column.CellTemplate = new DataGridViewComboBoxCell());
             Assert.Throws<ArgumentException>(() => column.CellTemplate = null);
+            column.Items.Add("0");
             column.Items.Add("1");
             DataGridView grid = Grid(column, "1");
             using (Show(grid))
@@ -243,7 +309,12 @@ namespace Tests.WinForms
                 DataGridViewNumericComboBoxEditingControl editor = Assert.IsType<DataGridViewNumericComboBoxEditingControl>(grid.EditingControl);
                 Assert.True(Ui.Press(editor, '3'));
                 Assert.False(Ui.Press(editor, 'x'));
+                Assert.False(Ui.Press(editor, '.'));
+                Assert.True(Ui.Press(editor, ','));
 
+                editor.Text = "1";
+                editor.Text = "abc";
+                Assert.Equal("0", editor.Text);
                 editor.Text = "";
                 Assert.Equal("0", editor.GetEditingControlFormattedValue(DataGridViewDataErrorContexts.Commit));
             }
