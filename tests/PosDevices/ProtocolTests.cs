@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading.Tasks;
 using PririTor.PosDevices;
@@ -79,7 +80,7 @@ namespace Tests.PosDevices
         }
 
         [Fact]
-        public void LptWritesTheReceiptToThePortAndFailsOnAMissingOne()
+        public void LptWritesTheReceiptToThePortAndFailsOnAMissingOrFullOne()
         {
             string folder = NewFolder();
             Environment.SetEnvironmentVariable("PRINTER_STUB_DIR", folder);
@@ -90,6 +91,10 @@ namespace Tests.PosDevices
 
             // The Win32 error of a missing port, ERROR_FILE_NOT_FOUND, gives its own exception.
             Assert.Throws<FileNotFoundException>(() => PrintReceipt(new LptPrintingProtocol(3)));
+
+            // A port that takes no data fails the write, with Win32's ERROR_OUT_OF_PAPER here.
+            Process.Start("ln", "-s /dev/full " + Path.Combine(folder, "LPT4")).WaitForExit();
+            Assert.Equal(unchecked((int)0x8007001C), Assert.Throws<COMException>(() => PrintReceipt(new LptPrintingProtocol(4))).ErrorCode);
         }
 
         [Fact]

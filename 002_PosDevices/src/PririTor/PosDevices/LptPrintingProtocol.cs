@@ -91,9 +91,10 @@ namespace PririTor.PosDevices
 			if (!Win32.WriteFile(fileHandle, buffer, (uint)buffer.Length, out writtenBytes, IntPtr.Zero)
 				|| writtenBytes != buffer.Length)
 			{
-				// WriteError
-				System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(
-					Win32.GetHRForLastWin32Error());
+				// WriteError: the port is closed before the error is thrown
+				int hr = Win32.GetHRForLastWin32Error();
+				Win32.CloseHandle(fileHandle);
+				System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(hr);
 			}
 
 			// A close failure also throws, even though the data has already been written by then.

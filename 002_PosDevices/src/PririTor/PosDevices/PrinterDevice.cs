@@ -559,7 +559,8 @@ namespace PririTor.PosDevices
                         noChars = idx + 1;
                     }
                 }
-                m_buffer.AppendLine(str.Substring(i, noChars));
+                // A space just past the width ends the line but is not printed, so the line fits.
+                m_buffer.AppendLine(str.Substring(i, Math.Min(noChars, width)));
                 i += noChars;
             }
         }
