@@ -8,7 +8,7 @@ dotnet build Garnet.sln -nologo -v quiet
 # POS library of the tests and of the receipt example, the serial port's modem lines, and a
 # CUPS printer for the GDI protocol.
 tests=tests/bin/Debug/net48
-for out in $tests 002_PosDevices/example/bin/Debug/net48; do
+for out in $tests PririTor.PosDevices/example/bin/Debug/net48; do
   gcc -shared -fPIC -o $out/libwin32stub.so stubs/win32.c
   gcc -shared -fPIC -o $out/libptyioctl.so stubs/ptyioctl.c -ldl
   cp stubs/PririTor.PosDevices.dll.config $out/
