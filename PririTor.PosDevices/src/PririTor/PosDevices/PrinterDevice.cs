@@ -189,11 +189,11 @@ namespace PririTor.PosDevices
                 });
                 foreach (EncodingInfo ei in basicInfo)
                 {
-                    string headerName = ei.Name.ToUpperInvariant();
-                    if ("IBM437" != headerName.ToUpperInvariant() &&
-                        "IBM850" != headerName.ToUpperInvariant())
+                    string encodingName = ei.Name.ToUpperInvariant();
+                    if ("IBM437" != encodingName &&
+                        "IBM850" != encodingName)
                     {
-                        supported.Add(headerName);
+                        supported.Add(encodingName);
                     }
                 }
 
@@ -205,7 +205,7 @@ namespace PririTor.PosDevices
 
         #region Text Buffer
 
-        private readonly System.Text.StringBuilder m_buffer;
+        private readonly StringBuilder m_buffer;
         private readonly IPrintingProtocol m_printingProtocol;
         private readonly string[] m_formatingCommands;
         private readonly string[] m_advancedCommands;
@@ -250,7 +250,7 @@ namespace PririTor.PosDevices
                 m_buffer = new StringBuilder();
                 m_printingProtocol = printingProtocol;
                 m_advancedCommands = g_supportedPrinters[printerName];
-                m_formatingCommands = g_formatingCommands[m_advancedCommands[0]];
+                m_formatingCommands = g_formatingCommands[m_advancedCommands[CommandSet]];
             }
         }
 
