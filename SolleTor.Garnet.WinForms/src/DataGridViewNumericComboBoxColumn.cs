@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Security;
 using System.Windows.Forms;
 
 namespace SolleTor.Garnet.WinForms

@@ -16,7 +16,7 @@ namespace SolleTor.Garnet.WinForms
         /// culture of that first thread; later culture changes do not affect it.
         /// </summary>
         private static readonly Regex g_nonNumericCharacters = new
-            Regex( @"[^0-9" + System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]");
+            Regex( @"[^0-9" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + "]");
 
         /// <summary>
         /// Initializes a new instance of the DataGridViewNumericComboBoxEditingControl class
@@ -34,7 +34,7 @@ namespace SolleTor.Garnet.WinForms
         {
             get
             {
-                return base.Text as string;
+                return base.Text;
             }
             set
             {

@@ -13,7 +13,7 @@ namespace SolleTor.Garnet.WinForms
     internal class DataGridViewNumericEditingControl : DataGridViewTextBoxEditingControl
     {
         private static readonly Regex g_nonNumericCharacters = new
-            Regex(@"[^0-9" + System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + @"]");
+            Regex(@"[^0-9" + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + @"]");
 
         internal event EventHandler ButtonClick;
 

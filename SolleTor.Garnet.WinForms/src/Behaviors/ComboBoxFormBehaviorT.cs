@@ -82,7 +82,7 @@ namespace SolleTor.Garnet.WinForms.Behaviors
 
             FullList = fullList;
             IsValid = isValid;
-            Save = save; ;
+            Save = save;
             Delete = delete;
             m_fForm = fForm;
             // Handlers are attached here and never detached, so this instance lives as long as the

@@ -3,12 +3,9 @@ using System.Reflection;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using System.Threading;
 using log4net;
-using log4net.Core;
 using SolleTor.Garnet.Data;
 using SolleTor.Garnet.Data.Exceptions;
-using Timer = System.Threading.Timer;
 
 namespace SolleTor.Garnet.WinForms.Behaviors
 {

@@ -80,7 +80,7 @@ namespace SolleTor.Garnet.WinForms.Behaviors {
     	}
 				
 		void cAdminFormLauncher_Click(object sender, EventArgs e) {
-			g_log.DebugFormat("bAlternate_Click({0}, {1})", sender, e);
+			g_log.DebugFormat("cAdminFormLauncher_Click({0}, {1})", sender, e);
 			
 			Control cAdminFormLauncher = sender as Control;
 			if (cAdminFormLauncher != null && m_adminFormLaunchers.ContainsKey(cAdminFormLauncher)) {
